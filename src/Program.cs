@@ -52,11 +52,12 @@ namespace PickMe2021
         }
 
         static IEnumerable<FileInfo> FilterFiles(IEnumerable<FileInfo> files, string allowedExtensions) {
-            // "jpg, png" gives ".jpg" and ".png"; the dot check runs before Trim, so " .png"
-            // becomes ". .png". Empty pieces from ",," are dropped.
+            // "jpg, .png" gives ".jpg" and ".png": each piece is trimmed, then given a dot where it
+            // has none. Empty pieces from ",," are dropped.
             IEnumerable<string> extensions = allowedExtensions.Split(",")
                 .Where(x => x != "")
-                .Select(x => x.StartsWith(".") ? x.Trim() : "." + x.Trim());
+                .Select(x => x.Trim())
+                .Select(x => x.StartsWith(".") ? x : "." + x);
             // The query is lazy and re-split each time it is enumerated, here and per file below.
             if (extensions.Count() == 0)
                 return files; // if no extensions is given then all the files pass
@@ -138,8 +139,7 @@ namespace PickMe2021
             else
                 selectedIndex = int.Parse(Console.ReadLine());
 
-            // Negative input from ReadLine is not rejected here.
-            if (selectedIndex >= randomIndexes.Count())
+            if (selectedIndex < 0 || selectedIndex >= randomIndexes.Count())
             {
                 Console.WriteLine("Selected value is out of range");
                 return;

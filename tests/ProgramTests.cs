@@ -56,6 +56,7 @@ namespace PickMe2021.Tests
             MakeFiles("txt", 3);
 
             Assert.Equal(wanted, Picks(Run("0\n", "-d", root, "-t", "20", "-e", "jpg,png")).OrderBy(x => x));
+            Assert.Equal(wanted, Picks(Run("0\n", "-d", root, "-t", "20", "-e", "jpg, .png")).OrderBy(x => x));
             var picks = Picks(Run("0\n", "-D", root, "-T", "10"));
             Assert.Equal(10, picks.Distinct().Count());
         }
@@ -79,6 +80,7 @@ namespace PickMe2021.Tests
             Assert.Equal("Selected directory does not exist\n", Run("", "-d", Path.Combine(root, "missing")));
             Assert.Equal("No files found with the extension specified\n", Run("", "-d", root, "-e", "png"));
             Assert.EndsWith("\nSelected value is out of range\n", Run("12\n", "-d", root, "-t", "12"));
+            Assert.EndsWith("\nSelected value is out of range\n", Run("-1\n", "-d", root, "-t", "12"));
         }
     }
 }
