@@ -62,7 +62,7 @@ namespace PickMe2021
             if (extensions.Count() == 0)
                 return files; // if no extensions is given then all the files pass
             else
-                return files.Where(x => extensions.Any(y => x.Name.EndsWith(y)));
+                return files.Where(x => extensions.Any(y => x.Name.EndsWith(y, StringComparison.OrdinalIgnoreCase)));
         }
 
         static IList<int> GetRandomIndexes<T>(int times, IEnumerable<T> collection)
@@ -132,12 +132,12 @@ namespace PickMe2021
 
             int selectedIndex = 0;
             // Under ten picks one key press is enough, since every choice is a single digit; a
-            // non-digit key makes int.Parse throw.
+            // choice that is not a number becomes -1, which the range check below reports.
             if (randomIndexes.Count() < 10) {
-                selectedIndex = int.Parse(Console.ReadKey().KeyChar.ToString());
+                selectedIndex = int.TryParse(Console.ReadKey().KeyChar.ToString(), out int key) ? key : -1;
             }
             else
-                selectedIndex = int.Parse(Console.ReadLine());
+                selectedIndex = int.TryParse(Console.ReadLine(), out int line) ? line : -1;
 
             if (selectedIndex < 0 || selectedIndex >= randomIndexes.Count())
             {

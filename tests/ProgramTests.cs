@@ -52,7 +52,7 @@ namespace PickMe2021.Tests
         [Fact]
         public void PicksEachFileOnceFromAllSubfoldersWithTheGivenExtensions()
         {
-            var wanted = MakeFiles("jpg", 6).Concat(MakeFiles("png", 6)).Select(Path.GetFileName).OrderBy(x => x);
+            var wanted = MakeFiles("jpg", 6).Concat(MakeFiles("PNG", 6)).Select(Path.GetFileName).OrderBy(x => x);
             MakeFiles("txt", 3);
 
             Assert.Equal(wanted, Picks(Run("0\n", "-d", root, "-t", "20", "-e", "jpg,png")).OrderBy(x => x));
@@ -81,6 +81,7 @@ namespace PickMe2021.Tests
             Assert.Equal("No files found with the extension specified\n", Run("", "-d", root, "-e", "png"));
             Assert.EndsWith("\nSelected value is out of range\n", Run("12\n", "-d", root, "-t", "12"));
             Assert.EndsWith("\nSelected value is out of range\n", Run("-1\n", "-d", root, "-t", "12"));
+            Assert.EndsWith("\nSelected value is out of range\n", Run("x\n", "-d", root, "-t", "12"));
         }
     }
 }
