@@ -15,9 +15,8 @@ namespace PickMe2021
 
         static Dictionary<string, string> ParseArgs(IList<string> args)
         {
-            Dictionary<string, string> parsedArgs;
             // Copies the defaults so the shared static dictionary is never changed between calls.
-            parsedArgs = defaultArgs.ToDictionary(x => x.Key, x => x.Value);
+            Dictionary<string, string> parsedArgs = defaultArgs.ToDictionary(x => x.Key, x => x.Value);
             for (int i = 0; i < args.Count; i++) {
                 switch (args[i]) 
                 {
