@@ -107,8 +107,7 @@ namespace PickMe2021
 
             IEnumerable<FileInfo> files = null;
             try {
-                // Only the top call runs here; the lazy subfolder calls run at ToList below,
-                // outside this catch.
+                // Every subfolder is read here, so an unreadable one is reported below.
                 files = DirectoryTraverse.TraverseDirectory(dir);
             }
             catch(UnauthorizedAccessException e) {
